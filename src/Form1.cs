@@ -104,13 +104,13 @@ namespace JpegXml_CS
       {
         System.IO.FileInfo fileInfo = new System.IO.FileInfo(filename);
         // The buffer is sized to the whole XML file, which always exceeds the decoded length since
-        // each byte takes two hex digits; unused tail bytes stay zero.
+        // each byte takes two hex digits; only the count that ReadBinHex returns is used.
         int lobLength = (int)(fileInfo.Length);
         byte[] blob = new byte[lobLength];
-        reader.ReadBinHex(blob, 0, lobLength);
+        int count = reader.ReadBinHex(blob, 0, lobLength);
 
         System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
-        memoryStream.Write(blob, 0, blob.Length);
+        memoryStream.Write(blob, 0, count);
         Bitmap bmp = new Bitmap(memoryStream);
         memoryStream.Close();
 
@@ -121,7 +121,7 @@ namespace JpegXml_CS
           string outputFileName = System.IO.Path.GetFileName(originalFileName);
           System.IO.FileStream fileStream = new System.IO.FileStream(outputFileName, System.IO.FileMode.Create);
           System.IO.BinaryWriter writer = new System.IO.BinaryWriter(fileStream);
-          writer.Write(blob);
+          writer.Write(blob, 0, count);
           writer.Close();
         }
         JpegImage.Image = bmp;
