@@ -111,8 +111,8 @@ namespace JpegXml_CS
 
         System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
         memoryStream.Write(blob, 0, count);
+        // The stream stays open: the bitmap reads from it for as long as it lives.
         Bitmap bmp = new Bitmap(memoryStream);
-        memoryStream.Close();
 
         if (mustCreateFile)
         {
