@@ -93,40 +93,52 @@ namespace JpegXml_CS
     {
       XmlTextReader reader = new XmlTextReader(filename);
 
-      // Reading the header
-      reader.Read();
-      // Skips the declaration and whitespace so the attribute comes from the root element.
-      reader.MoveToContent();
-      string originalFileName = reader["OriginalFileName"];
-
-      // Reading the Jpeg picture
-      if (reader.LocalName == "jpeg")
+      try
       {
-        System.IO.FileInfo fileInfo = new System.IO.FileInfo(filename);
-        // The buffer is sized to the whole XML file, which always exceeds the decoded length since
-        // each byte takes two hex digits; only the count that ReadBinHex returns is used.
-        int lobLength = (int)(fileInfo.Length);
-        byte[] blob = new byte[lobLength];
-        int count = reader.ReadBinHex(blob, 0, lobLength);
+        // Reading the header
+        reader.Read();
+        // Skips the declaration and whitespace so the attribute comes from the root element.
+        reader.MoveToContent();
+        string originalFileName = reader["OriginalFileName"];
 
-        System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
-        memoryStream.Write(blob, 0, count);
-        // The stream stays open: the bitmap reads from it for as long as it lives.
-        Bitmap bmp = new Bitmap(memoryStream);
-
-        if (mustCreateFile)
+        // Reading the Jpeg picture
+        if (reader.LocalName == "jpeg")
         {
-          // Only the name part is kept, so the picture lands in the current directory whatever
-          // path the document stores.
-          string outputFileName = System.IO.Path.GetFileName(originalFileName);
-          System.IO.FileStream fileStream = new System.IO.FileStream(outputFileName, System.IO.FileMode.Create);
-          System.IO.BinaryWriter writer = new System.IO.BinaryWriter(fileStream);
-          writer.Write(blob, 0, count);
-          writer.Close();
+          System.IO.FileInfo fileInfo = new System.IO.FileInfo(filename);
+          // The buffer is sized to the whole XML file, which always exceeds the decoded length since
+          // each byte takes two hex digits; only the count that ReadBinHex returns is used.
+          int lobLength = (int)(fileInfo.Length);
+          byte[] blob = new byte[lobLength];
+          int count = reader.ReadBinHex(blob, 0, lobLength);
+
+          System.IO.MemoryStream memoryStream = new System.IO.MemoryStream();
+          memoryStream.Write(blob, 0, count);
+          // The stream stays open: the bitmap reads from it for as long as it lives.
+          Bitmap bmp = new Bitmap(memoryStream);
+
+          if (mustCreateFile)
+          {
+            // Only the name part is kept, so the picture lands in the current directory whatever
+            // path the document stores.
+            string outputFileName = System.IO.Path.GetFileName(originalFileName);
+            System.IO.FileStream fileStream = new System.IO.FileStream(outputFileName, System.IO.FileMode.Create);
+            System.IO.BinaryWriter writer = new System.IO.BinaryWriter(fileStream);
+            try
+            {
+              writer.Write(blob, 0, count);
+            }
+            finally
+            {
+              writer.Close();
+            }
+          }
+          JpegImage.Image = bmp;
         }
-        JpegImage.Image = bmp;
       }
-      reader.Close();
+      finally
+      {
+        reader.Close();
+      }
     }
     }
 }
